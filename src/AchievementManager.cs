@@ -25,11 +25,18 @@ public class AchievementManager : MonoBehaviour
         // Undefined ids and practice runs never count toward achievements.
         if (id == AchievementId.UNDEFINED || StageManager.s_isPractice)
             return;
+        PlayerPrefs.SetInt("Achievement_" + id, 1);
+        PlayerPrefs.Save();
     }
 	#endregion
 
 	#region Debug
 	[ContextMenu("ClearAllAchievements")]
-	public void ClearAllAchievements() { }
+	public void ClearAllAchievements()
+    {
+        foreach (AchievementId id in System.Enum.GetValues(typeof(AchievementId)))
+            PlayerPrefs.DeleteKey("Achievement_" + id);
+        PlayerPrefs.Save();
+    }
     #endregion
 }

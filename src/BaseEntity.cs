@@ -235,9 +235,8 @@ public class BaseEntity : MonoBehaviour, IShowHide
         {
             duration -= Time.deltaTime;
             flickerTimer += Time.deltaTime;
-            // The timer is never reset, so after the first 0.2 s the alpha toggles every frame
-            // until duration ends.
-            if (flickerTimer >= FLICKER_TIME) on = !on;
+            // The timer resets at each toggle, so the alpha toggles every FLICKER_TIME.
+            if (flickerTimer >= FLICKER_TIME) { on = !on; flickerTimer = 0; }
             SetAlpha(on ? 1 : 0);
             yield return new WaitForEndOfFrame();
         }

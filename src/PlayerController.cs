@@ -55,6 +55,22 @@ public class PlayerController : MonoBehaviour
 			return;
 		}
 		Instance = this;
+		EventManager.onPlayerDeath.Register(OnPlayerDeath);
+		EventManager.RespawnPlayer.Register(OnRespawnPlayer);
+	}
+
+	protected void OnDestroy()
+	{
+		EventManager.onPlayerDeath.Unregister(OnPlayerDeath);
+		EventManager.RespawnPlayer.Unregister(OnRespawnPlayer);
+	}
+
+	protected void OnPlayerDeath() => _playerActor.Respawn();
+
+	protected void OnRespawnPlayer(int entryPointId)
+	{
+		_playerActor.TriggerRevive();
+		RespawnPlayer();
 	}
 
 	protected void Start()

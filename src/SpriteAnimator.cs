@@ -106,7 +106,7 @@ public class SpriteAnimator : MonoBehaviour
 		{
 			timeDelta *= _moveSpeed;
 		}
-		_animTimer += Time.deltaTime;
+		_animTimer += timeDelta;
 
 		float frameTime = _activeAnim.GetFrameTime(_currFrameIndex);
 		// At most one frame advances per Update. The subtraction carries the leftover time into

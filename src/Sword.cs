@@ -85,8 +85,7 @@ public class Sword : MonoBehaviour
 
     public void SetMotorSpeed(float speed)
     {
-        // Zero turns the motor off; a non-zero speed sets the motor but does not set useMotor back
-        // on.
+        // Zero turns the motor off; a non-zero speed sets the motor and turns it back on.
         if (speed == 0)
         {
             _swordJoint.useMotor = false;
@@ -98,6 +97,7 @@ public class Sword : MonoBehaviour
         // Torque grows with speed: speed 200 gives torque 100.
         motor.maxMotorTorque = Mathf.Abs(speed) * 0.5f;
         _swordJoint.motor = motor;
+        _swordJoint.useMotor = true;
     }
 
     protected void OnCollisionEnter2D(Collision2D collision)

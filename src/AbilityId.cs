@@ -1,0 +1,6 @@
+public enum AbilityId
+{
+    Undefined,
+    DoubleJump,
+    Glide
+}

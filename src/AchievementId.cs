@@ -1,0 +1,5 @@
+public enum AchievementId
+{
+    UNDEFINED,
+    FirstStage
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks enemies: BaseWeapon.CanDamage keeps them from hurting each other.
+/// </summary>
+public class BaseEnemyActor : BaseActor
+{
+}

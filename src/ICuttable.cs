@@ -1,0 +1,4 @@
+public interface ICuttable
+{
+    void Cut(int cutLevel);
+}

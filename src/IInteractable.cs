@@ -1,0 +1,5 @@
+public interface IInteractable
+{
+    void OnInteractionRangeEntered();
+    void OnInteractionRangeExited();
+}

@@ -1,0 +1,4 @@
+public static class LayerUtils
+{
+    public const int DEFAULT_MASK = 1 << 0;
+}

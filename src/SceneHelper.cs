@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SceneHelper : MonoBehaviour
+{
+    public static SceneHelper _activeSceneHelper;
+
+    protected void Awake()
+    {
+        _activeSceneHelper = this;
+    }
+}
