@@ -58,18 +58,30 @@ public static class GameScene
         sword._swordSpriteRenderer = Obj("Sprite", blade.transform, 0, 0, 8).AddComponent<SpriteRenderer>();
         sword._swordSprites = Sprites(4);
         sword._scrapParticles = Particles("Scrap", s.transform);
-        // The blade also hurts what it sweeps through (a trigger beside its solid box).
-        var edge = s.AddComponent<BaseWeapon>();
+        // The blade also hurts and cuts what it sweeps through and deflects projectiles (a trigger
+        // beside its solid box).
+        var edge = s.AddComponent<CutAbility>();
+        edge._canDeflectProjectiles = true;
         edge._owner = actor;
         edge._model = blade;
         edge._animTime = 0;
         edge._allowMultiHit = true;
         Box(blade, 0.3f, 2, true, 1);
 
+        // The player's ability: Attack() (no key; a menu or mobile button would call it) lays a platform.
+        var stroke = Obj("Stroke", p.transform, 0, 0, 8).AddComponent<StrokeAbility>();
+        actor._weapon = stroke;
+        stroke._owner = actor;
+        stroke._model = Obj("Model", stroke.transform, 0, 0, 8);
+        stroke._mpCost = 1;
+        stroke._platformSpawnPoint = Obj("PlatformSpawn", p.transform, 1.5f, -1).transform;
+        stroke._platformPrefab = Projectile(h.transform, "Platform", 5, 2, 0.25f, false, 0);
+
         var camCtl = Obj("CameraController", r, 0, 0.8f).AddComponent<CameraController>();
         var cam = Obj("Camera", camCtl.transform).AddComponent<Camera>();
         camCtl._cam = cam.transform;
         camCtl._followTarget = actor;
+        camCtl._lookAheadoffset = 2;
         camCtl._minBounds = Obj("MinBounds", r, -1, 2).transform;
         camCtl._maxBounds = Obj("MaxBounds", r, 101, 20).transform;
         main._camController = camCtl;
@@ -123,7 +135,11 @@ public static class GameScene
 
         Cp(r, 38);
         Trigger<AchievementTrigger>("Achievement", r, 44, 1, 10)._id = AchievementId.FirstStage;
-        Obj("Spawner", r, 55, 0).AddComponent<EntitySpawner>()._spawnPrefab = Enemy(h.transform);
+        Trigger<DestroyOnCut>("Vines", r, 48, 1, 10);
+        Obj("Spawner", r, 55, 0).AddComponent<EntitySpawner>()._spawnPrefab = Enemy(h.transform, actor, null);
+        var bolt = Projectile(h.transform, "Bolt", 3, 0.3f, 0.3f, true, 9);
+        bolt.GetComponent<Rigidbody2D>().gravityScale = 0;
+        Obj("RangedSpawner", r, 65, 0).AddComponent<EntitySpawner>()._spawnPrefab = Enemy(h.transform, actor, bolt);
         Trigger<HazardArea>("Hazard", r, 75, 2)._damage = 2;
 
         var am = Obj("Audio", r).AddComponent<AudioManager>();
@@ -147,8 +163,9 @@ public static class GameScene
         root.SetActive(true);
     }
 
-    // Enemy prefab: pivot at its feet; a melee weapon beside (not under) its model.
-    static GameObject Enemy(Transform parent)
+    // Enemy prefab: pivot at its feet; a melee weapon, or a launcher shooting bolts at the player,
+    // beside (not under) its model.
+    static GameObject Enemy(Transform parent, PlayerActor player, GameObject bolt)
     {
         var e = Obj("Enemy", parent, 0, 0, 9);
         var actor = e.AddComponent<BaseEnemyActor>();
@@ -160,14 +177,36 @@ public static class GameScene
         e.AddComponent<BaseEnemyController>()._enemyActor = actor;
         var w = Obj("Weapon", e.transform, 0, 0, 9);
         Body(w).bodyType = RigidbodyType2D.Kinematic;
-        var weapon = actor._weapon = w.AddComponent<BaseWeapon>();
+        var weapon = actor._weapon = bolt == null ? w.AddComponent<BaseWeapon>() : w.AddComponent<BaseProjectileLauncher>();
+        if (weapon is BaseProjectileLauncher launcher)
+        {
+            launcher._projectilePrefab = bolt;
+            launcher._attackTarget = player;
+            var ctl = e.GetComponent<BaseEnemyController>();
+            ctl._minAttackRange = 3;
+            ctl._maxAttackRange = 6;
+        }
         weapon._owner = actor;
         weapon._animTime = 0.3f;
         weapon._cooldownTime = 1;
         weapon._model = Obj("Model", w.transform, 0, 0, 9);
-        Box(weapon._model, 1, 0.4f, true, 0.5f, 0.8f);
+        if (bolt == null) Box(weapon._model, 1, 0.4f, true, 0.5f, 0.8f);
         weapon._signalParticles = Particles("Tell", w.transform, 0, 1.2f);
         return e;
+    }
+
+    // A pooled projectile: a bolt (dynamic trigger) or a platform (static, solid, on the ground layer).
+    static GameObject Projectile(Transform parent, string name, float lifeTime, float w, float h, bool bolt, int layer)
+    {
+        var go = Obj(name, parent, 0, 0, layer);
+        if (bolt) Body(go);
+        Box(go, w, h, bolt);
+        var proj = go.AddComponent<BaseProjectile>();
+        proj._lifeTime = lifeTime;
+        proj._canBeDeflected = bolt;
+        proj._animTime = proj._attackImpulseForce = proj._attackUpImpulseForce = 0;
+        proj._model = Obj("Model", go.transform, 0, 0, layer);
+        return go;
     }
 
     static GameObject Obj(string name, Transform parent, float x = 0, float y = 0, int layer = 0)
