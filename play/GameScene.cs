@@ -4,12 +4,14 @@ using UnityEngine;
 // The one scene of the game, built from the real components: managers, UI, the player with its
 // sword, the ground and one of each placeable kind along it. Ground is on layer 0, the player on 8,
 // enemies on 9 and every trigger on 2, so ground rays and sight casts only hit the ground; the
-// player's own triggers (checkpoints, tutorial, achievement) are on 10, which enemies pass through.
+// player's own triggers (checkpoints, tutorial, achievement) are on 10, which enemies pass through;
+// the blade's solid box is on 11, which enemies and their bolts pass through, its edge trigger on 12.
 public static class GameScene
 {
     public static void Build()
     {
         Physics2D.IgnoreLayerCollision(9, 10);
+        Physics2D.IgnoreLayerCollision(11, 9);
         var root = new GameObject("Scene");
         root.SetActive(false);
         var r = root.transform;
@@ -51,22 +53,22 @@ public static class GameScene
         Body(s);
         var sword = s.AddComponent<Sword>();
         (sword._swordJoint = s.AddComponent<HingeJoint2D>()).connectedBody = actor._rigidBody;
-        var blade = Obj("Model", s.transform, 0, 0, 8);
+        var blade = Obj("Model", s.transform, 0, 0, 11);
         sword._model = blade.transform;
         Box(blade, 0.2f, 2, false, 1);
         sword._end = Obj("End", blade.transform, 0, 2, 8).transform;
         sword._swordSpriteRenderer = Obj("Sprite", blade.transform, 0, 0, 8).AddComponent<SpriteRenderer>();
         sword._swordSprites = Sprites(4);
         sword._scrapParticles = Particles("Scrap", s.transform);
-        // The blade also hurts and cuts what it sweeps through and deflects projectiles (a trigger
-        // beside its solid box).
+        // The sword is also a weapon: its edge (a trigger beside the blade's solid box) hurts and cuts
+        // what it sweeps through and deflects projectiles.
+        Box(Obj("Edge", blade.transform, 0, 0, 12), 0.3f, 2, true, 1);
         var edge = s.AddComponent<CutAbility>();
         edge._canDeflectProjectiles = true;
         edge._owner = actor;
         edge._model = blade;
         edge._animTime = 0;
         edge._allowMultiHit = true;
-        Box(blade, 0.3f, 2, true, 1);
 
         // The player's ability: Attack() (no key; a menu or mobile button would call it) lays a platform.
         var stroke = Obj("Stroke", p.transform, 0, 0, 8).AddComponent<StrokeAbility>();

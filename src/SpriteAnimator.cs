@@ -129,7 +129,7 @@ public class SpriteAnimator : MonoBehaviour
 					// Forced, so a blocking animation can hand off to its exit animation.
 					Play(_activeAnim._exitData, true);
 				}
-				if (!_activeAnim._loops && _activeAnim._exitData == null)
+				else if (!_activeAnim._loops)
 				{
 					_activeAnim = null;
 					return;
