@@ -71,7 +71,7 @@ public class CombatTests
         Steps(30);
         Assert.True(e._isAlive);
         Assert.Equal(3, e._hp);
-        Assert.Equal(1, spawner.childCount);
+        Assert.Single(spawner.GetComponentsInChildren<BaseEnemyActor>());
         Assert.Equal(55, e.transform.position.x, 2);
     }
 

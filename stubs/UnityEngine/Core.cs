@@ -75,7 +75,7 @@ namespace UnityEngine
                 bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || !engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (f.IsNotSerialized || !engine && !f.IsPublic) continue;
                     if (!engine && !Serializable(f.FieldType)) continue;
                     f.SetValue(dst, Remap(f.GetValue(src), map));
                 }
@@ -205,10 +205,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopAllCoroutines()
-        {
-            foreach (var c in Engine.coroutines) if (c.owner == this) c.done = true;
-        }
 
         static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
 
@@ -243,10 +239,7 @@ namespace UnityEngine
         public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
         public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
         public Vector3 localScale { get => _localScale; set => _localScale = value; }
-        public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
         public Transform parent { get => _parent; set => SetParent(value); }
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
@@ -271,7 +264,6 @@ namespace UnityEngine
             set => _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
         public Vector3 forward => rotation * Vector3.forward;
@@ -420,7 +412,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>(), s_down = new HashSet<KeyCode>(), s_up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>(), s_down = new HashSet<KeyCode>();
 
         /// Not a Unity API: the host presses and releases keys.
         public static void Press(KeyCode key)
@@ -430,20 +422,17 @@ namespace UnityEngine
 
         public static void Release(KeyCode key)
         {
-            if (s_held.Remove(key)) s_up.Add(key);
+            s_held.Remove(key);
         }
 
         internal static void EndFrame()
         {
             s_down.Clear();
-            s_up.Clear();
         }
 
         public static bool GetKey(KeyCode key) => s_held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_up.Contains(key);
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
     }
 
     public enum KeyCode
@@ -476,7 +465,7 @@ namespace UnityEngine
                 s_prefs = new Dictionary<string, object>();
                 if (File.Exists(FILE))
                     foreach (var line in File.ReadAllLines(FILE).Select(l => l.Split('\t')).Where(l => l.Length == 3))
-                        s_prefs[line[0]] = line[1] == "i" ? int.Parse(line[2], CultureInfo.InvariantCulture) : line[1] == "f" ? float.Parse(line[2], CultureInfo.InvariantCulture) : line[2];
+                        s_prefs[line[0]] = line[1] == "i" ? int.Parse(line[2], CultureInfo.InvariantCulture) : float.Parse(line[2], CultureInfo.InvariantCulture);
                 return s_prefs;
             }
         }
@@ -484,17 +473,15 @@ namespace UnityEngine
         static T Get<T>(string key, T defaultValue) => Prefs.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
         public static float GetFloat(string key, float defaultValue = 0) => Get(key, defaultValue);
-        public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static void SetInt(string key, int value) => Prefs[key] = value;
         public static void SetFloat(string key, float value) => Prefs[key] = value;
-        public static void SetString(string key, string value) => Prefs[key] = value;
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
         public static void DeleteKey(string key) => Prefs.Remove(key);
         public static void DeleteAll() => Prefs.Clear();
 
         public static void Save()
         {
-            File.WriteAllLines(FILE, Prefs.Select(p => string.Join("\t", p.Key, p.Value is int ? "i" : p.Value is float ? "f" : "s", Convert.ToString(p.Value, CultureInfo.InvariantCulture))));
+            File.WriteAllLines(FILE, Prefs.Select(p => string.Join("\t", p.Key, p.Value is int ? "i" : "f", Convert.ToString(p.Value, CultureInfo.InvariantCulture))));
         }
     }
 
@@ -503,10 +490,8 @@ namespace UnityEngine
         public static void Log(object message) => Console.Error.WriteLine(message);
         public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default) { }
     }
 
     public class Animator : Behaviour
@@ -525,13 +510,7 @@ namespace UnityEngine
     }
 
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
-    public class SerializeField : Attribute { }
-    public class HideInInspector : Attribute { }
     public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-    public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
     public class CreateAssetMenuAttribute : Attribute
     {
         public string fileName, menuName;

@@ -57,9 +57,8 @@ namespace UnityEngine
 
     public class Collision2D
     {
-        public Collider2D collider, otherCollider;
+        public Collider2D collider;
         public ContactPoint2D[] contacts;
-        public GameObject gameObject => collider.gameObject;
     }
 
     public struct RaycastHit2D
@@ -164,8 +163,8 @@ namespace UnityEngine
                 contacts = new[] { new ContactPoint2D { point = point } };
             }
             string message = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
-            Send(a, message, trigger ? b : new Collision2D { collider = b, otherCollider = a, contacts = contacts });
-            Send(b, message, trigger ? a : new Collision2D { collider = a, otherCollider = b, contacts = contacts });
+            Send(a, message, trigger ? b : new Collision2D { collider = b, contacts = contacts });
+            Send(b, message, trigger ? a : new Collision2D { collider = a, contacts = contacts });
         }
 
         static void Send(Collider2D self, string message, object arg)
