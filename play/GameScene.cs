@@ -18,6 +18,14 @@ public static class GameScene
         var h = Obj("Prefabs", r);
         h.SetActive(false);
 
+        // The persistent audio manager first, so that its Start restores the volumes before Main's
+        // Start plays the game music and the ambient sound.
+        var am = Obj("Audio", r).AddComponent<AudioManager>();
+        am._bgmSource = am.gameObject.AddComponent<AudioSource>();
+        am._ambientBgmSource = am.gameObject.AddComponent<AudioSource>();
+        am._crossfadeBGM = am.gameObject.AddComponent<AudioSource>();
+        am._sfxSource = am.gameObject.AddComponent<AudioSource>();
+
         var main = Obj("Main", r).AddComponent<Main>();
         Obj("SceneHelper", r).AddComponent<SceneHelper>();
         Obj("Achievements", r).AddComponent<AchievementManager>();
@@ -132,7 +140,9 @@ public static class GameScene
         shop._itemSprite = new Sprite();
         shop._itemPreviewGroup = UI<TextUI>("Preview", shop.transform, 0, 2, 1);
         shop._itemPreviewRenderer = shop._itemPreviewGroup.gameObject.AddComponent<SpriteRenderer>();
-        shop._soldOutIndicator = UI<TextUI>("SoldOut", shop.transform, 0, 2);
+        var soldOut = UI<TextUI>("SoldOut", shop.transform, 0, 2);
+        soldOut._text.text = "Sold out";
+        shop._soldOutIndicator = soldOut;
         shop._dialog = UI<TextUI>("Dialog", shop.transform, 0, 3);
 
         Cp(r, 38);
@@ -143,12 +153,6 @@ public static class GameScene
         bolt.GetComponent<Rigidbody2D>().gravityScale = 0;
         Obj("RangedSpawner", r, 65, 0).AddComponent<EntitySpawner>()._spawnPrefab = Enemy(h.transform, actor, bolt);
         Trigger<HazardArea>("Hazard", r, 75, 2)._damage = 2;
-
-        var am = Obj("Audio", r).AddComponent<AudioManager>();
-        am._bgmSource = am.gameObject.AddComponent<AudioSource>();
-        am._ambientBgmSource = am.gameObject.AddComponent<AudioSource>();
-        am._crossfadeBGM = am.gameObject.AddComponent<AudioSource>();
-        am._sfxSource = am.gameObject.AddComponent<AudioSource>();
 
         // Placeholder clips in every clip field; hashes that OnValidate would compute in Unity.
         foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true))

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum LeanTweenType { notUsed, linear, easeInOutBack }
+public enum LeanTweenType { notUsed, easeInOutBack }
 
 public class LTDescr
 {

@@ -32,10 +32,9 @@ namespace UnityEngine
             ((o as Component)?.gameObject ?? (GameObject)o).keep = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return Engine.components.OfType<T>().FirstOrDefault(c => !c.destroyed && (c as Component).gameObject.activeInHierarchy);
-        }
+        public static Object[] FindObjectsOfType(Type type) => Engine.components.Where(c => type.IsInstanceOfType(c) && !c.destroyed && c.gameObject.activeInHierarchy).ToArray();
+        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
         public static T Instantiate<T>(T original) where T : Object
         {
@@ -114,8 +113,6 @@ namespace UnityEngine
         internal bool active = true;
         public int layer;
         public Transform transform { get; }
-
-        public GameObject() : this("GameObject") { }
 
         public GameObject(string name)
         {
@@ -465,7 +462,7 @@ namespace UnityEngine
                 s_prefs = new Dictionary<string, object>();
                 if (File.Exists(FILE))
                     foreach (var line in File.ReadAllLines(FILE).Select(l => l.Split('\t')).Where(l => l.Length == 3))
-                        s_prefs[line[0]] = line[1] == "i" ? int.Parse(line[2], CultureInfo.InvariantCulture) : float.Parse(line[2], CultureInfo.InvariantCulture);
+                        s_prefs[line[0]] = line[1] == "i" ? (object)int.Parse(line[2], CultureInfo.InvariantCulture) : float.Parse(line[2], CultureInfo.InvariantCulture);
                 return s_prefs;
             }
         }
@@ -487,7 +484,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Console.Error.WriteLine(message);
         public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
         public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));

@@ -64,7 +64,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
         public float distance;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
@@ -204,7 +203,7 @@ namespace UnityEngine
                     far = Mathf.Min(far, Mathf.Max(t1, t2));
                 }
                 if (near <= far && near < best.distance)
-                    best = new RaycastHit2D { collider = c, distance = near, point = c.ClosestPoint(origin + direction * near) };
+                    best = new RaycastHit2D { collider = c, distance = near };
             }
             return best.collider == null ? default : best;
         }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's audio, particle and rendering components (not the real engine): plain state holders, written from this project's callers.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -9,8 +10,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
-        [NonSerialized] public int oneShotCount;
-        [NonSerialized] public AudioClip lastOneShot;
+        [NonSerialized] public List<AudioClip> oneShots = new List<AudioClip>();
         [NonSerialized] bool playing, paused;
         public bool isPlaying => playing && !paused && isActiveAndEnabled;
         public void Play() { if (isActiveAndEnabled) { playing = true; paused = false; } }
@@ -20,8 +20,7 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale = 1)
         {
             if (!isActiveAndEnabled || clip == null) return;
-            oneShotCount++;
-            lastOneShot = clip;
+            oneShots.Add(clip);
         }
     }
 
@@ -32,7 +31,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material material;
-        public bool enabled = true;
     }
 
     public class SpriteRenderer : Renderer
