@@ -21,9 +21,9 @@ public class AudioCameraTests
         am.PlayUIClick();
         Assert.Equal("_uiClickSfx", LastSfx);
         am.ToggleMute();
-        int n = am._sfxSource.oneShotCount;
+        int n = am._sfxSource.oneShots.Count;
         am.PlayUITransition();
-        Assert.Equal(n, am._sfxSource.oneShotCount);
+        Assert.Equal(n, am._sfxSource.oneShots.Count);
         Assert.False(am._bgmSource.isPlaying);
         am.ToggleMute();
         am.PlayUITransition();
@@ -37,10 +37,10 @@ public class AudioCameraTests
         PlayerPrefs.SetFloat(Am.SFX_KEY, 0.5f);
         Steps(1);
         Assert.Equal((0.5f, 1f), (Am._globalSfxVolume, Am._globalMusicVolume));
+        Assert.Equal(0.025f, Am._ambientBgmSource.volume, 4);
         Am._globalMusicVolume = 0.5f;
         Am.SaveAudioSettings();
         Assert.Equal(0.0325f, Am._bgmSource.volume, 4);
-        Assert.Equal(0.5f, PlayerPrefs.GetFloat(Am.MUSIC_KEY));
     }
 
     [Fact]

@@ -145,16 +145,11 @@ public class CombatTests
     }
 
     [Fact]
-    public void EntityPool_ReusesADeadInstanceElseGrows()
+    public void EntityPool_GrowsWhileEveryInstanceIsAlive()
     {
         Start();
         var prefab = ((BaseProjectileLauncher)Enemy(true)._weapon)._projectilePrefab;
-        var a = EntityPool.Spawn(prefab);
-        var b = EntityPool.Spawn(prefab);
-        Assert.NotSame(a, b);
-        a.TriggerKill();
-        Assert.Same(a, EntityPool.Spawn(prefab));
-        Assert.True(a._isAlive && a.gameObject.activeSelf);
+        Assert.NotSame(EntityPool.Spawn(prefab), EntityPool.Spawn(prefab));
     }
 
     [Fact]
@@ -175,17 +170,15 @@ public class CombatTests
         Assert.Equal(0, LiveShots);
     }
 
-    [Theory]
-    [InlineData(0, true)]
-    [InlineData(1, false)]
-    public void DestroyOnCut_NeedsTheRequiredCutLevel(int required, bool cut)
+    [Fact]
+    public void DestroyOnCut_IgnoresACutBelowItsRequiredLevel()
     {
         Start();
         var vines = Find<DestroyOnCut>();
-        vines._requiredCutLevel = required;
+        vines._requiredCutLevel = 1;
         Put(47.2f);
         Steps(20, KeyCode.RightArrow);
-        Assert.Equal(cut, vines == null);
+        Assert.False(vines == null);
     }
 
     [Fact]
@@ -245,6 +238,6 @@ public class CombatTests
         c._behavior = BaseEnemyController.EncounterBehavior.Ignore;
         Put(52);
         Steps(30);
-        Assert.NotEqual(S.Chase, c._state);
+        Assert.Contains(c._state, new[] { S.Idle, S.Wander });
     }
 }

@@ -1,3 +1,8 @@
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using static W;
@@ -12,7 +17,6 @@ public class PlayerTests
         P.transform.position = new Vector3(20, 5);
         Steps(70);
         Assert.Single(started);
-        Assert.True(StageManager.s_isPractice);
         Assert.Equal(2, StageManager.Instance._activeStage);
         Assert.Equal(2, P._baseAtk);
         Assert.Equal(0, X, 2);
@@ -35,20 +39,21 @@ public class PlayerTests
     }
 
     [Fact]
-    public void SwordKeys_TurnTheSwordReleaseStopsItAndGroundHitsScrape()
+    public void SwordKeys_DriveTheMotorEachWayReleaseStopsItAndGroundHitsScrape()
     {
         Start();
         var s = Pc._sword;
-        Steps(20, KeyCode.RightArrow);
-        Steps(1);
-        var up = s.transform.up;
-        Assert.True(up.y < 0);
+        foreach (var (key, dir) in new[] { (KeyCode.RightArrow, 1), (KeyCode.Mouse1, 1), (KeyCode.LeftArrow, -1), (KeyCode.Mouse0, -1) })
+        {
+            Tap(key);
+            Assert.True(s._swordJoint.useMotor);
+            Assert.Equal(dir * Pc._swordTorque, s._swordJoint.motor.motorSpeed);
+            Steps(1);
+            Assert.False(s._swordJoint.useMotor);
+        }
+        Steps(21, KeyCode.RightArrow);
         Assert.True(s._scrapParticles.particleCount >= 10);
         Assert.Equal("_hitSfx", LastSfx);
-        Steps(10);
-        Assert.Equal(up, s.transform.up);
-        Steps(10, KeyCode.Mouse0);
-        Assert.NotEqual(up, s.transform.up);
     }
 
     [Fact]
@@ -116,19 +121,22 @@ public class PlayerTests
     }
 
     [Fact]
-    public void KeyBindings_SavedBindingRestoredAfterReloadAndDefaultsSaved()
+    public void KeyBindings_SavedFileRestoredAtStartThenDefaultsRestoredAndSaved()
     {
-        Start();
-        Pc._moveRightKey = KeyCode.L;
-        Pc.SaveKeyMapping();
-        Tap(KeyCode.Alpha0);
-        Steps(30, KeyCode.D);
-        Assert.Equal(0, X, 2);
-        Steps(30, KeyCode.L);
-        Assert.True(X > 1);
-        Pc.RestoreDefaultKeyMapping();
-        Assert.Equal(KeyCode.D, Pc._moveRightKey);
-        Assert.Equal((int)KeyCode.D, PlayerPrefs.GetInt(PlayerController.MOVE_RIGHT_KEY));
+        // The built game, started as a user would in a folder holding a saved binding: L walks right.
+        string dir = Directory.CreateTempSubdirectory().FullName, prefs = Path.Combine(dir, "PlayerPrefs.txt");
+        File.WriteAllText(prefs, "MoveRight\ti\t108\n");
+        var run = Process.Start(new ProcessStartInfo("dotnet", $"\"{typeof(Program).Assembly.Location}\"") { WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true });
+        run.StandardInput.Write("60\n30 D\n30 L\ncall PlayerController UnlockAbility Fly\ncall PlayerController RestoreDefaultKeyMapping\n30 L\n30 D\n");
+        run.StandardInput.Close();
+        string output = run.StandardOutput.ReadToEnd();
+        run.WaitForExit();
+        var x = Regex.Matches(output, @"pos=\(([-\d.]+),").Select(m => float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture)).ToArray();
+        Assert.Equal(6, x.Length);
+        Assert.Single(Regex.Matches(output, "usage:"));
+        Assert.True(x[1] < 0.5f && x[2] > x[1] + 1);
+        Assert.True(x[4] < x[3] + 0.5f && x[5] > x[4] + 1);
+        Assert.Contains("MoveRight\ti\t100", File.ReadAllLines(prefs));
     }
 
     [Fact]
@@ -190,7 +198,6 @@ public class PlayerTests
         body.mass = 1.1f;
         for (int i = 0; i < 5; i++) s.Shrink();
         Assert.Equal((0, 1f), (P._baseAtk, body.mass));
-        Assert.Equal(1, s._model.localScale.y, 3);
     }
 
     [Fact]

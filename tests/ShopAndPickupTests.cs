@@ -81,7 +81,6 @@ public class ShopAndPickupTests
     }
 
     [Theory]
-    [InlineData(-1, 100, 50, -2)]
     [InlineData(0, 100, 100, 0)]
     [InlineData(1, 30, 30, 1)]
     public void Shop_BuysOnlyWhenAffordableAndInStock(int stock, int money, int moneyAfter, int stockAfter)

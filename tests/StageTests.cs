@@ -8,7 +8,7 @@ public class StageTests
     static CheckPointTrigger Active => CheckPointTrigger.s_activeCheckPoint;
 
     [Fact]
-    public void CheckPoint_TouchActivatesItAndRReturnsThroughFade()
+    public void CheckPoint_TouchActivatesItAndRReturnsThroughFadeOnceAtATimeNotAfterStageComplete()
     {
         Start();
         var start = Active;
@@ -23,19 +23,8 @@ public class StageTests
         Tap(KeyCode.R);
         Steps(10);
         Assert.Equal(45, X, 1);
-        Steps(35);
+        Steps(15);
         Assert.Equal(38, X, 1);
-    }
-
-    [Fact]
-    public void ReturnToCheckPoint_OnceAtATimeAndNotAfterStageComplete()
-    {
-        Start();
-        Put(38);
-        Steps(2);
-        Put(45);
-        Tap(KeyCode.R);
-        Steps(25);
         Put(46);
         Tap(KeyCode.R);
         Steps(40);

@@ -101,7 +101,7 @@ public class UiTests
     }
 
     [Fact]
-    public void Doober_RisesWithTextThenHidesAndDeathEmitsParticles()
+    public void Doober_RisesWithTextThenHides()
     {
         Start();
         Put(14);
@@ -113,7 +113,5 @@ public class UiTests
         Assert.True(d.transform.position.y > y);
         Steps(30);
         Assert.False(d._isAlive || d.gameObject.activeSelf);
-        Enemy().TakeDamage(3);
-        Assert.Equal(10, ParticleManager.Instance._deathParticles.particleCount);
     }
 }

@@ -18,7 +18,7 @@ static class W
     public static BaseEnemyActor Enemy(bool ranged = false) => BaseEntity.s_allEntities.OfType<BaseEnemyActor>().First(e => e._weapon is BaseProjectileLauncher == ranged);
     public static float X => P.transform.position.x;
     public static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
-    public static string LastSfx => Am._sfxSource.lastOneShot?.name;
+    public static string LastSfx => Am._sfxSource.oneShots.LastOrDefault()?.name;
 
     public static void Load(int stage = 0, bool editor = true, bool mobile = false)
     {
