@@ -134,10 +134,11 @@ public class AudioManager : MonoBehaviour
     public void CrossFadeMusic(AudioClip music, float volume = 1, float time = 1)
     {
         // Asking for the track that is already playing does nothing. A second fade started during
-        // a fade runs alongside it.
+        // a fade replaces it: the incoming track of the first is dropped.
         if (_bgmSource.clip == music)
             return;
 
+        StopAllCoroutines();
         StartCoroutine(HandleCrossFadeMusic(music, volume, time));
     }
 
@@ -174,7 +175,7 @@ public class AudioManager : MonoBehaviour
             return;
         }
         
-        targetSource.volume = volume * _globalSfxVolume;
+        targetSource.volume = volume;
         targetSource.clip = clip;
         targetSource.Play();
     }

@@ -65,7 +65,6 @@ public class BaseEnemyController : MonoBehaviour
 		_sqrMaxDetectionRange = _maxDetectionRange * _maxDetectionRange;
 		_sqrMinAttackRange = _minAttackRange * _minAttackRange;
 		_sqrMaxAttackRange = _maxAttackRange * _maxAttackRange;
-		SetState(_state);
 	}
 
 	protected virtual void Start()
@@ -74,6 +73,7 @@ public class BaseEnemyController : MonoBehaviour
 		{
 			_enemyActor = GetComponentInChildren<BaseEnemyActor>();
 		}
+		SetState(_state);
 	}
 
 	protected virtual void Update()

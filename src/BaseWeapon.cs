@@ -63,7 +63,7 @@ public class BaseWeapon : BaseUsable
 		// Damage needs a living owner and a target that can take damage. If a weapon was hit, it
 		// counts only when that weapon sits on the target itself. Enemies never damage other
 		// enemies.
-		if (_owner._isAlive && hitActor != null && hitActor.CanTakeDamage())
+		if (_owner != null && _owner._isAlive && hitActor != null && hitActor.CanTakeDamage())
 			if (hitWeapon == null ||  hitActor.gameObject == hitWeapon.gameObject)
 				if (_owner is not BaseEnemyActor || hitActor is not BaseEnemyActor)		// Check if we are a non player target, then check we are not hitting another non player target
 					return true;

@@ -36,7 +36,7 @@ public class PlayerActor : BaseActor
 
         base.TakeDamage(amount, source, playDeathSound);
 
-        EventManager.onPlayerHpChanged.Dispatch(amount);
+        EventManager.onPlayerHpChanged.Dispatch(-amount);
 
         // Death is announced only on the hit that takes hp to zero, because later hits return
         // early above.
@@ -54,7 +54,7 @@ public class PlayerActor : BaseActor
         base.ConsumeMp(amount);
 
         // Zero or negative costs change nothing visible, so no mp event is sent.
-        if (amount > 0) EventManager.onPlayerMpChanged.Dispatch(amount);
+        if (amount > 0) EventManager.onPlayerMpChanged.Dispatch(-amount);
     }
 
     public override void AddMaxHp(int amount)

@@ -17,12 +17,11 @@ public class RecoveryItem : BaseCollectable
         string message = string.Empty;
 
         if (_hpRecoveryAmount > 0) message += $"<color=#00FF00>+{_hpRecoveryAmount} HP</color>";
-        // The line break is added after any earlier text, even if the MP part is skipped, so "+5
-        // HP" is followed by a break either way.
-        if (message != string.Empty) message += "\n";
+        // A line break separates each part from the text before it.
+        if (message != string.Empty && _mpRecoveryAmount > 0) message += "\n";
 
         if (_mpRecoveryAmount > 0) message += $"<color=#0000FF>+{_mpRecoveryAmount} MP</color>";
-        if (message != string.Empty) message += "\n";
+        if (message != string.Empty && _potionsCount > 0) message += "\n";
 
         if (_potionsCount > 0) message += $"<color=#FFFFFF>+{_potionsCount} potions</color>";
 

@@ -18,6 +18,12 @@ public class AudioCameraTests
         Assert.Equal("_winMusic", am._bgmSource.clip.name);
         Assert.Equal(0.065f, am._bgmSource.volume, 4);
         Assert.False(am._crossfadeBGM.isPlaying);
+        am.PlayLose();
+        Steps(10);
+        am.PlayTitle();
+        Steps(70);
+        Assert.Equal("_titleMusic", am._bgmSource.clip.name);
+        Assert.True(am._bgmSource.isPlaying);
         am.PlayUIClick();
         Assert.Equal("_uiClickSfx", LastSfx);
         am.ToggleMute();
@@ -37,7 +43,7 @@ public class AudioCameraTests
         PlayerPrefs.SetFloat(Am.SFX_KEY, 0.5f);
         Steps(1);
         Assert.Equal((0.5f, 1f), (Am._globalSfxVolume, Am._globalMusicVolume));
-        Assert.Equal(0.025f, Am._ambientBgmSource.volume, 4);
+        Assert.Equal(0.05f, Am._ambientBgmSource.volume, 4);
         Am._globalMusicVolume = 0.5f;
         Am.SaveAudioSettings();
         Assert.Equal(0.0325f, Am._bgmSource.volume, 4);

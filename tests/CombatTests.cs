@@ -156,10 +156,12 @@ public class CombatTests
     public void StrokeAbility_KeepsOnePlatformThatExpires()
     {
         Start();
+        var mp = Log(EventManager.onPlayerMpChanged);
         P.Attack();
         Steps(2);
         Assert.Equal(1, LiveShots);
         Assert.Equal(4, P._mp);
+        Assert.Equal(new[] { -1f }, mp);
         Assert.True(CameraController.Instance._shakeDuration > 0);
         Steps(30);
         P.Attack();
@@ -193,6 +195,11 @@ public class CombatTests
         e.Face(1);
         Steps(2);
         Assert.Equal(-1, e._facingDir);
+        var prefab = e.GetComponentInParent<EntitySpawner>()._spawnPrefab;
+        prefab.GetComponent<BaseEnemyController>()._enemyActor = null;
+        var lookedUp = EntityPool.Spawn(prefab, new Vector3(40, 0.5f), Quaternion.identity, null).GetComponent<BaseEnemyController>();
+        Steps(1);
+        Assert.Equal(S.Idle, lookedUp._state);
     }
 
     [Fact]

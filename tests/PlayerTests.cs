@@ -230,10 +230,10 @@ public class PlayerTests
         P._hp = 8;
         P.Heal(5);
         Assert.Equal(10, P._hp);
-        P.TakeDamage(20);
         var hp = Log(EventManager.onPlayerHpChanged);
+        P.TakeDamage(20);
         P.TakeDamage(1);
-        Assert.Empty(hp);
+        Assert.Equal(new[] { -20 }, hp);
         P.Heal(5);
         Assert.Equal(0, P._hp);
         Assert.False(P._isAlive);

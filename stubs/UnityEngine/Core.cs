@@ -202,6 +202,7 @@ namespace UnityEngine
             return c;
         }
 
+        public void StopAllCoroutines() => Engine.coroutines.ForEach(c => c.done |= c.owner == this);
 
         static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
 
