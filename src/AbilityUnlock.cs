@@ -25,7 +25,6 @@ public class AbilityUnlock : BaseCollectable
     protected override void Activate()
     {
         base.Activate();
-        var _playerController = PlayerController.Instance;
-        _playerController.UnlockAbility(_ability);
+        PlayerController.Instance.UnlockAbility(_ability);
     }
 }

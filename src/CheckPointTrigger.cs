@@ -42,8 +42,7 @@ public class CheckPointTrigger : MonoBehaviour
         // does nothing.
         if (s_activeCheckPoint == this) return;
 
-        var _playerController = PlayerController.Instance;
-        _playerController._checkPointPos = transform.position;
+        PlayerController.Instance._checkPointPos = transform.position;
 
         // The start checkpoint is silent on its first activation only; later visits play the
         // sound.

@@ -44,10 +44,8 @@ public class ShopPoint : BaseNpcActor
     {
         if (CanPurchase())
         {
-            var _playerController = PlayerController.Instance;
-
-            _playerController.AddMoney(-_cost);
-            TextDooberManager.Instance.ThrowDoober($"-${_cost}", _playerController._playerActor.transform.position, Color.red);
+            PlayerController.Instance.AddMoney(-_cost);
+            TextDooberManager.Instance.ThrowDoober($"-${_cost}", PlayerController.Instance._playerActor.transform.position, Color.red);
 
             // Parented to the active scene helper, not to the shop.
             BaseEntity item = EntityPool.Spawn(_itemPrefab, _itemPreviewGroup.transform.position + _itemSpawnOffset, _itemPreviewGroup.transform.rotation, SceneHelper._activeSceneHelper.transform);

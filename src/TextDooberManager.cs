@@ -27,7 +27,7 @@ public class TextDooberManager : MonoBehaviour
 		// Doobers are pooled under this manager's transform.
 		TextDoober doober = EntityPool.Spawn(_dooberPrefab, pos, Quaternion.identity, transform) as TextDoober;
 		doober.Display(txt, c, stayTime);
-		Vector3 offsetForce = (Vector3)Random.insideUnitCircle * _randomFactor;
+		Vector3 offsetForce = Random.insideUnitCircle * _randomFactor;
 		// The random offset is flipped upward so the text always rises.
 		offsetForce.y = Mathf.Abs(offsetForce.y);
 		doober._rigidBody.AddForce(_throwForce + offsetForce, ForceMode2D.Impulse);
