@@ -356,7 +356,7 @@ public class BaseEnemyController : MonoBehaviour
 		dirToTarget.Normalize();
 
 		//forward cast
-		RaycastHit2D fowardDetect = Physics2D.CircleCast(bounds.center + _enemyActor.transform.forward * _enemyActor._facingDir * bounds.extents.x, castRadius, dirToTarget, _maxAttackRange, LayerUtils.DEFAULT_MASK);
-		return fowardDetect.collider == null;
+		RaycastHit2D forwardDetect = Physics2D.CircleCast(bounds.center + _enemyActor.transform.forward * _enemyActor._facingDir * bounds.extents.x, castRadius, dirToTarget, _maxAttackRange, LayerUtils.DEFAULT_MASK);
+		return forwardDetect.collider == null;
 	}
 }

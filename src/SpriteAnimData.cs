@@ -18,7 +18,7 @@ public class SpriteAnimData : ScriptableObject
 	public Sprite[] _frames;
 	public SpriteAnimData _exitData;
 
-	protected bool _initalized;
+	protected bool _initialized;
 	public SpriteFrameData[] _frameData;
 	protected Dictionary<int, SpriteFrameData> _frameDataMap = new Dictionary<int, SpriteFrameData>();
 
@@ -34,11 +34,11 @@ public class SpriteAnimData : ScriptableObject
 	{
 		// Builds the map once per asset, not once per animator. Duplicate _frameIndex entries make
 		// Add throw.
-		if (_initalized)
+		if (_initialized)
 		{
 			return;
 		}
-		_initalized = true;
+		_initialized = true;
 		for (int i = 0; i < _frameData.Length; i++)
 		{
 			_frameDataMap.Add(_frameData[i]._frameIndex, _frameData[i]);

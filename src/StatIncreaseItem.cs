@@ -11,13 +11,13 @@ public class StatIncreaseItem : BaseCollectable
     {
         base.Activate();
 
-        var _playerActor = PlayerController.Instance._playerActor;
+        var playerActor = PlayerController.Instance._playerActor;
 
         // Zero fields are still passed through; the player overrides skip their events only for
         // max hp and max mp.
-        _playerActor.AddMaxHp(_maxHp);
-        _playerActor.AddMaxMp(_maxMp);
-        _playerActor.AddBaseAtk(_baseAtk);
+        playerActor.AddMaxHp(_maxHp);
+        playerActor.AddMaxMp(_maxMp);
+        playerActor.AddBaseAtk(_baseAtk);
 
         PlayerController.Instance.AddMaxPotions(_maxPotions);
     }

@@ -22,12 +22,12 @@ public class TextDooberManager : MonoBehaviour
 	#endregion
 
 	#region Functions
-	public void ThrowDoober(string txt, Vector3 pos, Color c, float _randomFactor = 0.5f, float stayTime = 0.5f)
+	public void ThrowDoober(string txt, Vector3 pos, Color c, float randomFactor = 0.5f, float stayTime = 0.5f)
 	{
 		// Doobers are pooled under this manager's transform.
 		TextDoober doober = EntityPool.Spawn(_dooberPrefab, pos, Quaternion.identity, transform) as TextDoober;
 		doober.Display(txt, c, stayTime);
-		Vector3 offsetForce = Random.insideUnitCircle * _randomFactor;
+		Vector3 offsetForce = Random.insideUnitCircle * randomFactor;
 		// The random offset is flipped upward so the text always rises.
 		offsetForce.y = Mathf.Abs(offsetForce.y);
 		doober._rigidBody.AddForce(_throwForce + offsetForce, ForceMode2D.Impulse);
