@@ -309,7 +309,6 @@ public class BaseEnemyController : MonoBehaviour
 		// drops down if it is below.
 		if (target != null && !CanSeePlayer())
 		{
-			//if we're not seeing player, jump if they're above and drop down if target is below
 			if (target._collider.bounds.center.y > bounds.max.y)
 			{
 				_enemyActor.Jump();
